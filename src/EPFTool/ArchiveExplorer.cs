@@ -397,7 +397,7 @@ namespace EPFTool
             }
             // A new Bitmap defaults to 32bpp ARGB, so in practice the first branch below is taken;
             // the other formats are handled all the same.
-            Bitmap baseImg = new Bitmap(frame.Bounds.Width, frame.Bounds.Height);
+            Bitmap baseImg = new Bitmap(frame.Bounds.Height, frame.Bounds.Width);
             System.Drawing.Imaging.BitmapData bd = baseImg.LockBits(new Rectangle(0, 0, baseImg.Width, baseImg.Height),
                 System.Drawing.Imaging.ImageLockMode.WriteOnly, baseImg.PixelFormat);
 
@@ -408,9 +408,9 @@ namespace EPFTool
                 byte* row = (byte*)bd.Scan0 + (y * bd.Stride);
                 for (int x = 0; x < bd.Width; x++)
                 {
-                    // Pixels are read row by row in the bitmap's width; the 90-degree rotate with
-                    // X flip afterwards puts them in display orientation.
-                    int value = frame.Pixels[(y * bd.Width) + x];
+                    // The bitmap is the frame's height wide, so each row holds one stored column;
+                    // the 90-degree rotate with X flip afterwards puts them in display orientation.
+                    int value = frame.RawData[(y * bd.Width) + x];
                     if (bd.PixelFormat == System.Drawing.Imaging.PixelFormat.Format32bppArgb)
                     {
                         *(row + (x * 4)) = this.selectedPalette[value].B;
