@@ -94,7 +94,8 @@ public class EPFFile
             ret[i].Bounds = Rectangle.FromLTRB(left, top, right, bottom);
             ret[i].StartAddress = reader.ReadUInt32() + 12;
             ret[i].EndAddress = reader.ReadUInt32() + 12;
-            if (ret[i].EndAddress == 0) {
+            // A stored end of 0 (12 once offset) means the frame's data runs up to the table.
+            if (ret[i].EndAddress == 12) {
                 ret[i].EndAddress = ret.TOCAddress;
             }
             int length = (int)(ret[i].EndAddress - ret[i].StartAddress);
@@ -155,7 +156,7 @@ public class EPFFile
             ret[i].Bounds = Rectangle.FromLTRB(left, top, right, bottom);
             ret[i].StartAddress = reader.ReadUInt32() + 12;
             ret[i].EndAddress = reader.ReadUInt32() + 12;
-            if (ret[i].EndAddress == 0) {
+            if (ret[i].EndAddress == 12) {
                 ret[i].EndAddress = ret.TOCAddress;
             }
             // Reused here as the byte length of this frame's data.

@@ -105,8 +105,8 @@ public class Palette256Alpha : Palette256 {
 	public static new Palette256Alpha FromFile(string file, long startAddress)
 	{
         FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read);
-        stream.Seek(startAddress, SeekOrigin.Begin);
-        // 256 entries of four bytes each.
+        // Skips the same 38-byte header as FromFile(file), then 256 entries of four bytes each.
+        stream.Seek(startAddress + 38, SeekOrigin.Begin);
         byte[] data = new byte[1024];
         stream.Read(data, 0, 1024);
         stream.Close();
