@@ -85,6 +85,17 @@ namespace EPFTool.Tests
             HuffmanTree single = HuffmanTree.FromData(new byte[] { 7, 7, 7 });
             Assert.Null(single.RootNode);
             Assert.Equal(new[] { "07" }, single.GetHuffmanCodes().Keys);
+
+            // Four equal counts: the second merge takes two leaves, neither of them the root.
+            HuffmanTree equal = HuffmanTree.FromData(new byte[] { 1, 2, 3, 4 });
+            Assert.Equal(new[] { "01", "02", "03", "04" }, Leaves(equal.RootNode).OrderBy(k => k));
+        }
+
+        static IEnumerable<string> Leaves(HuffmanNode node)
+        {
+            if (node == null) return new string[0];
+            if (!node.IsMergedNode) return new[] { node.Symbol };
+            return Leaves(node.LeftNode).Concat(Leaves(node.RightNode));
         }
     }
 }

@@ -5,7 +5,7 @@ namespace Capricorn.IO.Compression
 {
     /// <summary>
     /// Builds a tree from raw bytes, merging the two least frequent nodes at a time and hanging
-    /// each merge on the current root.
+    /// each merge that takes the current root on it.
     /// </summary>
     public class HuffmanTree
     {
@@ -134,7 +134,8 @@ namespace Capricorn.IO.Compression
         /// <param name="n2">Node that is right</param>
         public void AddNode(HuffmanNode resultant, HuffmanNode n1, HuffmanNode n2)
         {
-            // Only the first merge takes both inputs as its children directly.
+            // The first merge, and any merge of two nodes that are not the root, takes both inputs
+            // as its children directly; only the first becomes the root.
             if (this.rootNode == null)
             {
                 this.rootNode = resultant;
@@ -145,6 +146,15 @@ namespace Capricorn.IO.Compression
                 n2.ParentNode = this.rootNode;
                 return;
             }
+            if (n1 != this.rootNode && n2 != this.rootNode)
+            {
+                resultant.LeftNode = n1;
+                resultant.RightNode = n2;
+
+                n1.ParentNode = resultant;
+                n2.ParentNode = resultant;
+                return;
+            }
 
             // Later merges alternate the side the old root goes to, starting on the left.
             if (this.useLeftNode)
@@ -153,13 +163,12 @@ namespace Capricorn.IO.Compression
                 resultant.Tier = rootNode.Tier + 1;
                 resultant.LeftNode = this.rootNode;
 
-                // The other side gets n2 when n1 is merged, otherwise n1 when n2 is merged, and
-                // stays empty when neither is merged.
-                if (n1.IsMergedNode)
+                // The other side gets whichever input is not the old root.
+                if (n1 == this.rootNode)
                 {
                     resultant.RightNode = n2;
                 }
-                else if (n2.IsMergedNode)
+                else if (n2 == this.rootNode)
                 {
                     resultant.RightNode = n1;
                 }
@@ -172,11 +181,11 @@ namespace Capricorn.IO.Compression
                 resultant.Tier = rootNode.Tier + 1;
                 resultant.RightNode = this.rootNode;
 
-                if (n1.IsMergedNode)
+                if (n1 == this.rootNode)
                 {
                     resultant.LeftNode = n2;
                 }
-                else if (n2.IsMergedNode)
+                else if (n2 == this.rootNode)
                 {
                     resultant.LeftNode = n1;
                 }
