@@ -43,6 +43,10 @@ namespace EPFTool
             {
                 components.Dispose();
             }
+            if ( disposing )
+            {
+                animationTimer.Dispose();
+            }
             base.Dispose( disposing );
         }
 
@@ -375,13 +379,24 @@ namespace EPFTool
             LinearGradientBrush gradientBrush = new LinearGradientBrush(r, Color.FromArgb(255, 255, 255),
                 Color.FromArgb(190, 215, 255), 90);
             g.FillRectangle(gradientBrush, r);
-            g.DrawRectangle(new Pen(Color.FromArgb(60, 95, 165)), r);
+            Pen borderPen = new Pen(Color.FromArgb(60, 95, 165));
+            g.DrawRectangle(borderPen, r);
             StringFormat f = new StringFormat();
             f.Alignment = StringAlignment.Center;
             f.LineAlignment = StringAlignment.Center;
-            g.DrawString(message, new Font("Tahoma", 8.0f, FontStyle.Regular), new SolidBrush(Color.Blue), r, f);
+            Font messageFont = new Font("Tahoma", 8.0f, FontStyle.Regular);
+            g.DrawString(message, messageFont, Brushes.Blue, r, f);
+            Image previous = this.pictureBox.Image;
             this.pictureBox.Image = baseImg;
+            if (previous != null)
+            {
+                previous.Dispose();
+            }
             g.Dispose();
+            gradientBrush.Dispose();
+            borderPen.Dispose();
+            f.Dispose();
+            messageFont.Dispose();
         }
 
         /// <summary>
@@ -451,7 +466,13 @@ namespace EPFTool
             // The palette's alpha index colour is keyed out, so every pixel of that exact colour
             // shows the background.
             baseImg.MakeTransparent(this.selectedPalette[this.selectedPalette.AlphaIndex]);
+            // The picture it replaces is released.
+            Image previous = this.pictureBox.Image;
             this.pictureBox.Image = baseImg;
+            if (previous != null)
+            {
+                previous.Dispose();
+            }
         }
 
         private void imagesListing_SelectedIndexChanged(object sender, EventArgs e)
@@ -531,7 +552,11 @@ namespace EPFTool
             }
             // Redraws the swatch grid for the new palette even when the preview is off.
             this.paletteBox.Invalidate();
-            if (imagePreviewCheck.Checked)
+            if (selectedPalette == null)
+            {
+                DrawErrorBox("Unable to render.\nNo palette loaded.\n\nSelect a palette from palettes tab.");
+            }
+            else if (imagePreviewCheck.Checked)
             {
                 // render current frame
                 if (frameCombo.Items.Count > 0)
@@ -564,8 +589,10 @@ namespace EPFTool
             {
                 for (int j = 0; j < 16; j++)
                 {
-                    e.Graphics.FillRectangle(new SolidBrush(this.selectedPalette[i * 16 + j]),
+                    SolidBrush cellBrush = new SolidBrush(this.selectedPalette[i * 16 + j]);
+                    e.Graphics.FillRectangle(cellBrush,
                         new Rectangle((j * 15) + 17, (i * 15) + 1, 14, 14));
+                    cellBrush.Dispose();
                     e.Graphics.DrawRectangle(rectPen, new Rectangle((j * 15) + 16, (i * 15), 15, 15));
                 }
             }
@@ -623,7 +650,7 @@ namespace EPFTool
         {
             this.animationTimer.Stop();
             this.animationTimer.Interval = MainWindow.progOptions.AnimateDelay;
-            if ( animateCheck.Checked )
+            if ( animateCheck.Checked && imagePreviewCheck.Checked )
             {
                 animationTimer.Start();
             }

@@ -21,7 +21,7 @@ namespace EPFTool
 		
 		private Palette256 palette;
 		private EPFFile epf;
-		private int mouseOverIndex = 0;
+		private int mouseOverIndex = -1;
 		
 		protected override void Dispose( bool disposing )
 		{
@@ -155,10 +155,12 @@ namespace EPFTool
 			for(int y = 0; y < 8; y++) {
 				for(int x = 0; x < 32; x++) {
 					// Draw the color fill rectangle first
+					SolidBrush fill = new SolidBrush(palette[(y*32)+x]);
 					e.Graphics.FillRectangle(
-						new SolidBrush(palette[(y*32)+x]),
+						fill,
 						new Rectangle((x*9)+1, (y*9)+1, 8, 8)
 					);
+					fill.Dispose();
 					
 					// Draw the border rectangle second
 					e.Graphics.DrawRectangle(
@@ -185,8 +187,8 @@ namespace EPFTool
 			int index = (yIndex * 32) + xIndex;
 			
 			// Counting pixels walks every valid frame, so this only runs when the hovered cell
-			// changes. Positions below the grid give 256 or more.
-			if(index >= 256 || index == this.mouseOverIndex) return;
+			// changes. Positions right of the grid give column 32 or more, below it 256 or more.
+			if(xIndex >= 32 || index >= 256 || index == this.mouseOverIndex) return;
 			
 			this.listDetails.Items[0].SubItems[1].Text = index.ToString();
 			this.listDetails.Items[1].SubItems[1].Text = palette[index].R.ToString() + ", " + palette[index].G.ToString() +
