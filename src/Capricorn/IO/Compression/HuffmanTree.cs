@@ -136,18 +136,12 @@ namespace Capricorn.IO.Compression
         {
             // The first merge, and any merge of two nodes that are not the root, takes both inputs
             // as its children directly; only the first becomes the root.
-            if (this.rootNode == null)
+            if (this.rootNode == null || (n1 != this.rootNode && n2 != this.rootNode))
             {
-                this.rootNode = resultant;
-                this.rootNode.LeftNode = n1;
-                this.rootNode.RightNode = n2;
-
-                n1.ParentNode = this.rootNode;
-                n2.ParentNode = this.rootNode;
-                return;
-            }
-            if (n1 != this.rootNode && n2 != this.rootNode)
-            {
+                if (this.rootNode == null)
+                {
+                    this.rootNode = resultant;
+                }
                 resultant.LeftNode = n1;
                 resultant.RightNode = n2;
 
