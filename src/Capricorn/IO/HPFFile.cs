@@ -31,29 +31,28 @@ namespace Capricorn.IO
 		    // Bits are taken lowest first.
 		    uint mbit = 7;
 		    uint i = 0;
-		    uint dad = 0;
-		    uint son = 0;
+		    uint child = 0;
+		    uint parent = 0;
 		    uint node = 0;
-		    uint k = 0;
+		    uint uncle = 0;
 		    uint j = 0;
-		    uint boovalue = 0;
+		    uint decodedLength = 0;
 		    
 		    byte[] encoded = File.ReadAllBytes(file);
-		    int fsize = encoded.Length;
 		    // Output is limited to ten times the compressed size. A longer output throws
 		    // IndexOutOfRangeException.
-		    byte[] decoded = new byte[fsize*10];
+		    byte[] decoded = new byte[encoded.Length*10];
 		    
-		    uint[] LSonR = new uint[256];
-		    uint[] RSonR = new uint[256];
+		    uint[] leftChild = new uint[256];
+		    uint[] rightChild = new uint[256];
 		    // Holds the parent of each node. Nodes 0-255 are internal and 256-512 are leaves.
-		    byte[] cusi = new byte[256*2+1];
+		    byte[] parents = new byte[256*2+1];
 		    for(node = 0; node < 256; node++)
 		    {
-		    	LSonR[node] = 2 * node + 1;
-		    	RSonR[node] = 2 * node + 2;
-		    	cusi[node*2+1] = (byte)node;
-		    	cusi[node*2+2] = (byte)node;
+		    	leftChild[node] = 2 * node + 1;
+		    	rightChild[node] = 2 * node + 2;
+		    	parents[node*2+1] = (byte)node;
+		    	parents[node*2+2] = (byte)node;
 		    }
 		    
 		    while(i != 256)
@@ -73,58 +72,57 @@ namespace Capricorn.IO
 		    		}
 		    		if((encoded[4+j-1] & (1 << (int)mbit)) != 0)
 		    		{
-		    			i = RSonR[i];
+		    			i = rightChild[i];
 		    		}
 		    		else
 		    		{
-		    			i = LSonR[i];
+		    			i = leftChild[i];
 		    		}
 		    	}
 		    	
-		    	dad = i;
-		    	son = cusi[i];
+		    	child = i;
+		    	parent = parents[i];
 		    	// Walks from the decoded leaf towards the root, swapping each node with its
 		    	// parent's sibling. The tree reshapes after every symbol, so each step must run in
 		    	// this exact order.
-		    	while(dad != 0 && son != 0)
+		    	while(child != 0 && parent != 0)
 		    	{
-		    		node = cusi[son];
-		    		k = LSonR[node];
-		    		if(k == son)
+		    		node = parents[parent];
+		    		uncle = leftChild[node];
+		    		if(uncle == parent)
 		    		{
-		    			k = RSonR[node];
-		    			RSonR[node] = dad;
+		    			uncle = rightChild[node];
+		    			rightChild[node] = child;
 		    		}
 		    		else
 		    		{
-		    			LSonR[node] = dad;
+		    			leftChild[node] = child;
 		    		}
-		    		if(LSonR[son] == dad)
+		    		if(leftChild[parent] == child)
 		    		{
-		    			LSonR[son] = k;
+		    			leftChild[parent] = uncle;
 		    		}
 		    		else
 		    		{
-		    			RSonR[son] = k;
+		    			rightChild[parent] = uncle;
 		    		}
-		    		cusi[dad] = (byte)node;
-		    		cusi[k] = (byte)son;
-		    		dad = node;
-		    		son = cusi[dad];
+		    		parents[child] = (byte)node;
+		    		parents[uncle] = (byte)parent;
+		    		child = node;
+		    		parent = parents[child];
 		    	}
 		    	
-		    	// Wraps as unsigned, the same as subtracting 256. Leaf 321 gives byte 65, and leaf
-		    	// 512 gives 256, which ends decoding.
-		    	i += 0xFFFFFF00;
+		    	// Leaf 321 gives byte 65, and leaf 512 gives 256, which ends decoding.
+		    	i -= 256;
 		    	if(i != 256)
 		    	{
-		    		decoded[boovalue] = (byte)i;
-		    		boovalue++;
+		    		decoded[decodedLength] = (byte)i;
+		    		decodedLength++;
 		    	}
 		    }
 		    
-		    byte[] result = new byte[(int)boovalue];
-		    Buffer.BlockCopy(decoded, 0, result, 0, (int)boovalue);
+		    byte[] result = new byte[(int)decodedLength];
+		    Buffer.BlockCopy(decoded, 0, result, 0, (int)decodedLength);
 		    return result;
 		}
 	}
