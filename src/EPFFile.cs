@@ -126,12 +126,12 @@ public class EPFFile
     /// startAddress, not from the start of the file.
     /// </summary>
     public static EPFFile FromFile(string file, long startAddress, long endAddress) {
-        int tempEndAddress = (int)(endAddress - startAddress);
+        int length = (int)(endAddress - startAddress);
         FileStream stream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read);
         stream.Seek(startAddress, SeekOrigin.Begin);
-        byte[] fileBytes = new byte[tempEndAddress];
+        byte[] fileBytes = new byte[length];
         // Bytes not filled by a short read stay zero.
-        stream.Read(fileBytes, 0, tempEndAddress);
+        stream.Read(fileBytes, 0, length);
         stream.Close();
         MemoryStream memStream = new MemoryStream(fileBytes);
         BinaryReader reader = new BinaryReader(memStream);
@@ -159,11 +159,10 @@ public class EPFFile
             if (ret[i].EndAddress == 12) {
                 ret[i].EndAddress = ret.TOCAddress;
             }
-            // Reused here as the byte length of this frame's data.
-            tempEndAddress = (int)(ret[i].EndAddress - ret[i].StartAddress);
+            length = (int)(ret[i].EndAddress - ret[i].StartAddress);
             long pos = reader.BaseStream.Position;
             reader.BaseStream.Seek(ret[i].StartAddress, SeekOrigin.Begin);
-            ret[i].RawData = reader.ReadBytes(tempEndAddress);
+            ret[i].RawData = reader.ReadBytes(length);
             reader.BaseStream.Seek(pos, SeekOrigin.Begin);
 
             if (ret[i].Bounds.Width * ret[i].Bounds.Height > ret[i].RawData.Length) {
