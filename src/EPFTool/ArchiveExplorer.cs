@@ -483,7 +483,7 @@ namespace EPFTool
             }
             FileEntry toSelect = (FileEntry)this.imagesListing.SelectedItem;
             // If the file fails to load, the previous image and its frame list stay in place.
-            EPFFile file = EPFFile.FromFile(this.selectedArchive.FileName, (int)toSelect.StartAddress, (int)toSelect.EndAddress);
+            EPFFile file = EPFFile.FromFile(this.selectedArchive.FileName, toSelect.StartAddress, toSelect.EndAddress);
             if (file != null)
             {
                 this.selectedImage = file;
@@ -545,7 +545,7 @@ namespace EPFTool
             FileEntry toSelect = (FileEntry)this.palettesListing.SelectedItem;
             // Only the start address is given, so the palette reader decides how many bytes to
             // read.
-            Palette256 palette = Palette256.FromFile(this.selectedArchive.FileName, (int)toSelect.StartAddress);
+            Palette256 palette = Palette256.FromFile(this.selectedArchive.FileName, toSelect.StartAddress);
             if (palette != null)
             {
                 this.selectedPalette = palette;
